@@ -151,6 +151,11 @@ namespace UnityEngine
         {
             return ints.TryGetValue(propertyName, out int value) ? value : 0;
         }
+
+        public override string ToString()
+        {
+            return name + " " + string.Join(", ", ints.Select(i => i.Key + "=" + i.Value));
+        }
     }
 
     public enum RigidbodyConstraints2D

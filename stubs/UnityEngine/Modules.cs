@@ -4,6 +4,7 @@
 // the mixer and the volume hold their values.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -67,6 +68,11 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value)
         {
             return parameters.TryGetValue(name, out value);
+        }
+
+        public override string ToString()
+        {
+            return name + " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -67,6 +67,11 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
+        public override string ToString()
+        {
+            return name;
+        }
+
         public static GameObject Instantiate(GameObject original)
         {
             return Engine.Clone(original, null, null);
@@ -211,6 +216,11 @@ namespace UnityEngine
                 }
             }
             return default(T);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.OfType<T>().ToArray();
         }
 
         public T AddComponent<T>() where T : Component
