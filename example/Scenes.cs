@@ -363,7 +363,7 @@ public static class Scenes
         {
             GameObject kooky = Make("Kooky" + i, null, typeof(Rigidbody2D), typeof(PolygonCollider2D), typeof(AudioSource));
             kooky.tag = "KookyTrigger";
-            kooky.transform.position = new Vector3(-16f + 32f * (i - 1) / Math.Max(1, map.totalKookyItems - 1), 8f * ((i % 3) - 1), 0f);
+            kooky.transform.position = new Vector3(-6f + 20f * (i - 1) / Math.Max(1, map.totalKookyItems - 1), 6f * ((i % 3) - 1), 0f);
             GameObject ring = Make("Ring", kooky.transform, typeof(SpriteRenderer));
             ring.GetComponent<SpriteRenderer>().sprite = Art("Ring");
             MouseInteractionTrigger trigger = kooky.AddComponent<MouseInteractionTrigger>();
