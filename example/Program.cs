@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -377,7 +378,8 @@ public class Session
                     CanvasGroup group = t.GetComponent<CanvasGroup>();
                     alpha *= group == null ? 1f : group.alpha;
                 }
-                Console.WriteLine(o.name + ": " + text.text + " (alpha " + Format(alpha) + ")");
+                // Rich-text tags are drawn as formatting, not as letters.
+                Console.WriteLine(o.name + ": " + Regex.Replace(text.text, "<[^>]*>", "") + " (alpha " + Format(alpha) + ")");
             }
         }
     }

@@ -92,8 +92,12 @@ public class Timer : MonoBehaviour
         else
         {
             startTimer = false;
-            audioSource.Stop();
-            audioSource.clip = null;
+            // The ring that ended the level is left to play out.
+            if (audioSource.clip != ringSound)
+            {
+                audioSource.Stop();
+                audioSource.clip = null;
+            }
         }
 
     }

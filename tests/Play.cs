@@ -21,6 +21,7 @@ public sealed class Play : IDisposable
     {
         File.WriteAllLines(prefs, saved.Select(s => s.Replace('=', '\t')));
         Console.SetOut(output);
+        Steamworks.SteamUserStats.ResetAllStats(true);
         Session = new Session(prefs);
     }
 

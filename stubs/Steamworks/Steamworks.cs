@@ -21,6 +21,17 @@ namespace Steamworks
             return true;
         }
 
+        /// <summary>Forgets the achievements set and stored (each test's run starts with none).</summary>
+        public static bool ResetAllStats(bool bAchievementsToo)
+        {
+            if (bAchievementsToo)
+            {
+                set.Clear();
+                stored.Clear();
+            }
+            return true;
+        }
+
         /// <summary>Prints each achievement stored for the first time.</summary>
         public static bool StoreStats()
         {

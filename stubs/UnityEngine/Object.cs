@@ -246,12 +246,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// By name, an active object first; for the example, an inactive one is found too.
+        /// By name, an active object first; for the example, an inactive one is found too. A name with
+        /// '/' is a path, as in the engine: each part names a child of the part before it.
         /// </summary>
         public static GameObject Find(string name)
         {
-            List<GameObject> found = Engine.AllObjects().Where(o => o.name == name).ToList();
+            string[] path = name.Split('/');
+            List<GameObject> found = Engine.AllObjects().Where(o => OnPath(o.transform, path, path.Length - 1)).ToList();
             return found.FirstOrDefault(o => o.activeInHierarchy) ?? found.FirstOrDefault();
+        }
+
+        static bool OnPath(Transform transform, string[] path, int index)
+        {
+            return transform != null && transform.gameObject.name == path[index] && (index == 0 || OnPath(transform.parent, path, index - 1));
         }
 
         public void SendMessage(string methodName)
