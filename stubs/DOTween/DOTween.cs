@@ -24,7 +24,6 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast,
         FastBeyond360
     }
 

@@ -68,13 +68,13 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
 
-        /// <summary>Centred on the position: the sprite's size times the local scale.</summary>
+        /// <summary>The sprite's size times the local scale.</summary>
         public Bounds bounds
         {
             get
             {
                 Vector2 size = sprite == null ? Vector2.zero : sprite.size;
-                return new Bounds(transform.position, new Vector3(size.x * transform.localScale.x, size.y * transform.localScale.y, 0f));
+                return new Bounds { size = new Vector3(size.x * transform.localScale.x, size.y * transform.localScale.y, 0f) };
             }
         }
     }
@@ -160,12 +160,8 @@ namespace UnityEngine
 
     public enum RigidbodyConstraints2D
     {
-        None = 0,
-        FreezePositionX = 1,
-        FreezePositionY = 2,
-        FreezeRotation = 4,
-        FreezePosition = 3,
-        FreezeAll = 7
+        None,
+        FreezeAll
     }
 
     public class Rigidbody2D : Component

@@ -400,7 +400,7 @@ namespace UnityEngine
 
         public Rect rect
         {
-            get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); }
+            get { return new Rect { width = sizeDelta.x, height = sizeDelta.y }; }
         }
     }
 
