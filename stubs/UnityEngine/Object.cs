@@ -93,16 +93,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject gameObject)
-            {
-                Engine.DestroyTree(gameObject);
-            }
-            else if (obj is Component component && obj)
-            {
-                Engine.Deactivate(component);
-                component.gameObject.components.Remove(component);
-                component.destroyed = true;
-            }
+            Engine.DestroyTree((GameObject)obj);
         }
 
         public static void DontDestroyOnLoad(Object obj)
