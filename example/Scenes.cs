@@ -36,6 +36,29 @@ public class PointerRelay : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     }
 }
 
+/// <summary>
+/// The example's stand-in for an animation clip with an event at its end: once the Animator is
+/// enabled and the clip's length has played, the event is raised.
+/// </summary>
+public class AnimationEventRelay : MonoBehaviour
+{
+    public float clipLength;
+    public UnityEvent onClipEnd = new UnityEvent();
+    float played;
+
+    void Update()
+    {
+        if (played < clipLength && GetComponent<Animator>().enabled)
+        {
+            played += Time.deltaTime;
+            if (played >= clipLength)
+            {
+                onClipEnd.Invoke();
+            }
+        }
+    }
+}
+
 public static class Scenes
 {
     static readonly Vector2 CardSize = new Vector2(300f, 200f);
@@ -259,6 +282,9 @@ public static class Scenes
         GameObject title = Ui("Title", r, 0f, 0f, 0f, 0f);
         TitleFader fader = title.AddComponent<TitleFader>();
         GameObject titleArt = Ui("TitleArt", title.transform, 0f, 200f, 0f, 0f, typeof(Animator));
+        AnimationEventRelay titleClip = titleArt.AddComponent<AnimationEventRelay>();
+        titleClip.clipLength = 1f;
+        titleClip.onClipEnd.AddListener(fader.TitleAnimationCompleted);
         GameObject start = Button("Start", title.transform, 0f, -250f, 300f, 100f);
         start.AddComponent<CanvasGroup>();
         OnClick(start, screens.DecideWhetherTutorial);

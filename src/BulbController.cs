@@ -41,7 +41,10 @@ public class BulbController : MonoBehaviour
 
             // The feedback object sits 0.385 units to the right of the chosen marker in world X,
             // whatever the marker's rotation.
-            triggerFeedbackObject.transform.position = hintBulpPositions[hintIndex].position + new Vector3(0.385f , 0, 0);
+            if (triggerFeedbackObject != null)
+            {
+                triggerFeedbackObject.transform.position = hintBulpPositions[hintIndex].position + new Vector3(0.385f , 0, 0);
+            }
         }
         else
         {
@@ -57,7 +60,10 @@ public class BulbController : MonoBehaviour
         audioSource = GetComponent<AudioSource>();
 
         
-        heartScale = heart.transform.localScale;
+        if (heart != null)
+        {
+            heartScale = heart.transform.localScale;
+        }
 
         if(triggerFeedbackObject!=null)
         {

@@ -49,7 +49,10 @@ public class BulbTutorial : MonoBehaviour
 
         audioSource = GetComponent<AudioSource>();
 
-        heartScale = heart.transform.localScale;
+        if (heart != null)
+        {
+            heartScale = heart.transform.localScale;
+        }
         if(triggerFeedbackObject!=null)
         {
             triggerFeedbackObject.SetActive(false);

@@ -80,8 +80,8 @@ public class CameraMovement : MonoBehaviour
 
             if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
             {
-                // The baseline is only set when a finger lands and is never refreshed while
-                // moving, so each move compares against the starting spread.
+                // The baseline is set when a finger lands and refreshed on each move, so each
+                // move compares against the spread of the frame before.
                 lastTouchDist = Vector2.Distance(touch1.position, touch2.position);
             }
 
@@ -99,6 +99,7 @@ public class CameraMovement : MonoBehaviour
                 {
                     Zoom(-1f); //zoom out
                 }
+                lastTouchDist = touchDist;
             }
         }
         else

@@ -79,6 +79,8 @@ public class LevelUnlockPopUp : MonoBehaviour
                     break;
                 }
             }
+            // With every unlock count already reached there is no next map to show.
+            isUnlockMapShown = numToUnlockNextMap == 0;
 
             var pScene = SceneManager.GetActiveScene().name;
             if (PlayerPrefs.HasKey(pScene))
@@ -124,9 +126,8 @@ public class LevelUnlockPopUp : MonoBehaviour
         lockIconAnimator.enabled = true;
         mapButton.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.25f).SetId("LevelUnlockUI").SetDelay(0.5f).OnComplete(()=> {
             mapButton.transform.DOScale(Vector3.one, 0.25f);
-        }).SetId("LevelUnlockUI2").OnComplete(()=> {
             StartCoroutine("HideUI");
-        });
+        }).SetId("LevelUnlockUI2");
     }
 
     IEnumerator HideUI()
@@ -139,8 +140,9 @@ public class LevelUnlockPopUp : MonoBehaviour
             mapButton.transform.DOScale(Vector3.zero, 0.25f);
         });
         yield return new WaitForSeconds(0.75f);
-        uiRoot.GetComponent<RectTransform>().DOLocalMoveY(startPosY * -1f, 0.5f).OnComplete(()=> { lockIconAnimator.enabled = false; }).OnComplete(() => 
+        uiRoot.GetComponent<RectTransform>().DOLocalMoveY(startPosY * -1f, 0.5f).OnComplete(() => 
         { 
+            lockIconAnimator.enabled = false;
             uiRoot.gameObject.SetActive(false); 
         }); 
     }

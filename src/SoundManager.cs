@@ -78,6 +78,7 @@ public class SoundManager : MonoBehaviour
         audioSource.DOFade(0f, 1f).OnComplete(() =>
         {
             PickRandomBGClip();
+            audioSource.Play();
         });
        
     }

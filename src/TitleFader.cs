@@ -41,7 +41,7 @@ public class TitleFader : MonoBehaviour
     {
         yield return new WaitForSeconds(startWaitTime);
         titleAnimator.enabled = true;
-        yield return new WaitUntil(() => animComplete = true);
+        yield return new WaitUntil(() => animComplete == true);
         yield return new WaitForSeconds(1.5f);
         startButtonCG.DOFade(1f, 1f);
 

@@ -90,6 +90,14 @@ public class MapTests
         Assert.Contains("camera: (-1.67, 0, -10) size 6", play.Show());
         play.Run("hover Hint", "drag 300 0", "wait 1");
         Assert.Contains("camera: (-1.67, 0, -10) size 6", play.Show());
+        // Fingers that spread and then come partly back zoom in, then out again.
+        play.Run("pinch 50");
+        foreach (float x in new[] { 847.5f, 1072.5f })
+        {
+            UnityEngine.Input.touches.Add(new UnityEngine.Touch { position = new UnityEngine.Vector2(x, 540f), phase = UnityEngine.TouchPhase.Moved });
+        }
+        play.Run("wait 1");
+        Assert.True(float.Parse(play.Show().First(l => l.StartsWith("camera: ")).Split(' ').Last(), CultureInfo.InvariantCulture) > 6f);
     }
 
     [Fact]
@@ -132,15 +140,15 @@ public class MapTests
         play.Run("tap Kooky1", "wait 10");
         Assert.Contains("ClockTime: 48 (alpha 1)", play.Show());
         play.Run("wait 28");
-        Assert.Equal("null", play.Field("Clock", "clip"));
+        Assert.Equal("null", play.Field("Clock", "audioClip"));
         play.Run("wait 2");
-        Assert.Equal("Tick", play.Field("Clock", "clip"));
+        Assert.Equal("Tick", play.Field("Clock", "audioClip"));
         play.Run("wait 18");
         Assert.Contains("ClockTime: 0 (alpha 1)", play.Show());
         play.Run("wait 4");
         Assert.Contains("Score: 1/6 (alpha 1)", play.Show());
         Assert.Equal("False", play.Field("GameManager", "isGameStarted"));
-        Assert.Equal("Ring", play.Field("Clock", "clip"));
+        Assert.Equal("Ring", play.Field("Clock", "audioClip"));
     }
 
     [Fact]

@@ -8,7 +8,9 @@ public class MenuTests
     {
         using Play play = new Play();
         Assert.Equal("0", play.Field("Start", "alpha"));
-        play.Run("wait 5");
+        play.Run("wait 3");
+        Assert.Equal("0", play.Field("Start", "alpha"));
+        play.Run("wait 2");
         Assert.Contains("scene: Menu", play.Show());
         Assert.Equal("1", play.Field("Start", "alpha"));
         Assert.Contains("QualityText: Quality: High (alpha 1)", play.Show());
@@ -145,9 +147,10 @@ public class MenuTests
         Assert.Equal("Mixer Bg=-80", play.Field("GameManager", "audioMixer"));
         play.Run("click MusicButton", "wait 0.6");
         Assert.Equal("Mixer Bg=-10", play.Field("GameManager", "audioMixer"));
-        Assert.Equal("MenuMusic", play.Field("GameManager", "clip"));
+        Assert.Equal("MenuMusic", play.Field("GameManager", "audioClip"));
         play.Run("click ShuffleButton", "wait 2.5");
-        Assert.Contains(play.Field("GameManager", "clip"), new[] { "Bg1", "Bg2", "Bg3" });
+        Assert.Contains(play.Field("GameManager", "audioClip"), new[] { "Bg1", "Bg2", "Bg3" });
+        Assert.Equal("True", play.Field("GameManager", "isPlaying"));
     }
 
     [Fact]

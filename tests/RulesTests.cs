@@ -41,6 +41,10 @@ public class RulesTests
         Assert.DoesNotContain("new map unlocked", last.Run("tap Kooky1", "wait 2", "tap Kooky2", "wait 2", "tap Kooky3", "wait 2"));
         Assert.Contains("ItemCount: 3/5 (alpha 1)", last.Show());
         Assert.Contains("UnlockPanel: active False", last.Run("inspect UnlockPanel"));
+
+        using Play all = Play.InMap("Fishing Boat", 0, "Ski=9", "Swimming Pool=9", "Zoo=10", "Beach=10", "Dollhouse=11", "Carnival=11",
+            "Airport=12", "Train Station=12", "Library=12");
+        Assert.DoesNotContain("new map unlocked", all.Run("tap Kooky1", "wait 2"));
     }
 
     [Fact]
@@ -48,11 +52,11 @@ public class RulesTests
     {
         using Play play = new Play("TutorialInitated=true", "MouseTutorial=1", "UnlockedMapIndex0=Fishing Boat");
         play.Run("wait 3");
-        Assert.Equal("MenuMusic", play.Field("GameManager", "clip"));
+        Assert.Equal("MenuMusic", play.Field("GameManager", "audioClip"));
         play.Run("click Start", "wait 2", "click Fishing Boat", "wait 10");
-        Assert.Equal("MenuMusic", play.Field("GameManager", "clip"));
+        Assert.Equal("MenuMusic", play.Field("GameManager", "audioClip"));
         play.Run("click Ready", "wait 8");
-        Assert.Contains(play.Field("GameManager", "clip"), new[] { "Bg1", "Bg2", "Bg3" });
+        Assert.Contains(play.Field("GameManager", "audioClip"), new[] { "Bg1", "Bg2", "Bg3" });
         Assert.Equal("True", play.Field("GameManager", "isPlaying"));
     }
 

@@ -113,10 +113,24 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
+        [SerializeField] AudioClip audioClip;
         public bool loop;
         public float volume = 1f;
         public bool isPlaying;
+
+        /// <summary>Setting another clip stops the source, as the engine does.</summary>
+        public AudioClip clip
+        {
+            get { return audioClip; }
+            set
+            {
+                if (value != audioClip)
+                {
+                    isPlaying = false;
+                }
+                audioClip = value;
+            }
+        }
 
         public void Play()
         {
