@@ -190,7 +190,7 @@ public class GameManager : MonoBehaviour
         {
             // The denominator comes from ItemManager, so ItemManager.instance has to exist
             // whenever the results screen animates.
-            kookiesFoundScoreTMPro.text = finalScore.ToString() + "<size=30>/" + ItemManager.instance.itemsToBeFound.ToString() + "</size>"; ;
+            kookiesFoundScoreTMPro.text = finalScore.ToString() + "<size=30>/" + ItemManager.instance.itemsToBeFound.ToString() + "</size>";
             if (tweeningScoreNumber != finalScore)
             {
                 tweeningScoreNumber = finalScore;
@@ -398,7 +398,7 @@ public class GameManager : MonoBehaviour
         itemFoundCount.text = ItemManager.instance.itemsFound.ToString() + "/" + ItemManager.instance.itemsToBeFound.ToString();
         // Gives a 0 to 1 fill ratio. If itemsToBeFound is 0 this divides by zero, and the result
         // is NaN or infinity.
-        itemFoundBar.fillAmount = (float)ItemManager.instance.itemsFound / (float)ItemManager.instance.itemsToBeFound;
+        itemFoundBar.fillAmount = (float)ItemManager.instance.itemsFound / ItemManager.instance.itemsToBeFound;
     }
 
     #region GAME OVER

@@ -124,7 +124,7 @@ public class MapSelectionManager : MonoBehaviour
     {
         // This is a fill fraction. For example, 12 found of 40 total gives 0.3. A total of zero
         // would give NaN or infinity.
-        float numItemFoundPercent = ((float)numItemFound * 1.0f)/ ((float)mapKookyItemData.doodleMapData[mapIndex].totalKookyItems * 1.0f);
+        float numItemFoundPercent = (float)numItemFound / mapKookyItemData.doodleMapData[mapIndex].totalKookyItems;
 
         // The delay lets the menu finish appearing before the bar animates.
         yield return new WaitForSeconds(1.5f);
