@@ -15,9 +15,9 @@ public class InvertGameColors : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("Invert"))
         {
-            int b = PlayerPrefs.GetInt("Invert");
+            int savedInvert = PlayerPrefs.GetInt("Invert");
 
-            if (b == 0)
+            if (savedInvert == 0)
             {
                 for (int i = 0; i < doodleMaterials.Count; i++)
                 {
@@ -33,7 +33,7 @@ public class InvertGameColors : MonoBehaviour
                 GetComponent<BasicButtonAnimator>().isbuttonPress = true;
                 GetComponent<BasicButtonAnimator>().ToggleButton();
             }
-            else if (b == 1)
+            else if (savedInvert == 1)
             {
                 for (int i = 0; i < doodleMaterials.Count; i++)
                 {

@@ -82,14 +82,13 @@ public class LevelUnlockPopUp : MonoBehaviour
             // With every unlock count already reached there is no next map to show.
             isUnlockMapShown = numToUnlockNextMap == 0;
 
-            var pScene = SceneManager.GetActiveScene().name;
-            if (PlayerPrefs.HasKey(pScene))
+            var sceneName = SceneManager.GetActiveScene().name;
+            if (PlayerPrefs.HasKey(sceneName))
             {
-                var num = PlayerPrefs.GetInt(pScene);
                 // Adds the saved count for this scene, which is already in the total, so finding
                 // those items again here does not count toward the unlock. E.g. target 20, total
                 // 15 with 5 from this scene: 20 + 5 - 15 = 10 still needed.
-                numToUnlockNextMap += num;
+                numToUnlockNextMap += PlayerPrefs.GetInt(sceneName);
             }
 
             numToUnlockNextMap -= totalKookiesCollected;
